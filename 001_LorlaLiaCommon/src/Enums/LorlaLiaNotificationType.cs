@@ -1,0 +1,15 @@
+namespace LorlaLia.Common.Enums
+{
+    /// <summary>
+    /// Numbering starts at 1, so a default value of 0 is not a defined member.
+    /// </summary>
+    public enum LorlaLiaNotificationType
+    {
+        Default=1,
+
+        PetAlert = 2,
+
+        AllCommunity = 3
+
+    }
+}

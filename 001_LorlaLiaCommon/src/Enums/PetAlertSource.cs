@@ -1,0 +1,11 @@
+namespace LorlaLia.Common.Enums
+{
+    /// <summary>
+    /// Numbering starts at 1, so a default value of 0 is not a defined member.
+    /// </summary>
+    public enum PetAlertSource
+    {
+        Pet=1,
+        Free=2
+    }
+}

@@ -1,0 +1,12 @@
+namespace LorlaLia.Common.Enums
+{
+    /// <summary>
+    /// Numbering starts at 1, so a default value of 0 is not a defined member.
+    /// </summary>
+    public enum ReportedHistoryStatus
+    {
+        Submitted=1,
+        Reported =2,
+        Ignored =3
+    }
+}
