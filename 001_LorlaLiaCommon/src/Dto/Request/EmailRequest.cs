@@ -1,0 +1,7 @@
+namespace LorlaLia.Dto.Request
+{
+    public class EmailRequest
+    {
+        public string Email { get; set; }
+    }
+}

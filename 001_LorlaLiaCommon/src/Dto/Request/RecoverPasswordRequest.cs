@@ -1,0 +1,7 @@
+namespace LorlaLia.Dto.Request
+{
+    public class RecoverPasswordRequest
+    {
+        public string Email { get; set; }
+    }
+}

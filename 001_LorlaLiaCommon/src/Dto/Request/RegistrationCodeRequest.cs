@@ -1,0 +1,7 @@
+namespace LorlaLia.Dto.Request
+{
+    public class RegistrationCodeRequest
+    {
+        public string AppRequestCode { get; set; }
+    }
+}
