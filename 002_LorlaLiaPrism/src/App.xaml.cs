@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using LorlaLia.Common.Helpers;
+using LorlaLia.Common.Services;
+using LorlaLia.Prism.Helpers;
 using LorlaLia.Dto.Response;
 using LorlaLia.Prism.ViewModels;
 using LorlaLia.Prism.Views;
@@ -85,6 +87,43 @@ namespace LorlaLia.Prism
                     "/WelcomeMasterDetailPage/NavigationPage/LoginPage"
                 );
             }
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.Register<IApiService, ApiService>();
+            containerRegistry.Register<IGeolocatorService, GeolocatorService>();
+            containerRegistry.Register<ISharedHelper, SharedHelper>();
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<AccountRegisteredPage>();
+            containerRegistry.RegisterForNavigation<AddPublicCommentPage>();
+            containerRegistry.RegisterForNavigation<AlertsPage>();
+            containerRegistry.RegisterForNavigation<AlertsTabbedPage>();
+            containerRegistry.RegisterForNavigation<ChangePasswordPage>();
+            containerRegistry.RegisterForNavigation<DonatePage>();
+            containerRegistry.RegisterForNavigation<EditPetPage>();
+            containerRegistry.RegisterForNavigation<LoginPage>();
+            containerRegistry.RegisterForNavigation<LorlaLiaMasterDetailPage>();
+            containerRegistry.RegisterForNavigation<MapListPage>();
+            containerRegistry.RegisterForNavigation<MapPage>();
+            containerRegistry.RegisterForNavigation<OtherAlertsPage>();
+            containerRegistry.RegisterForNavigation<OtherPetAlertPage>();
+            containerRegistry.RegisterForNavigation<PetAlbumPage>();
+            containerRegistry.RegisterForNavigation<PetAlertDetailPage>();
+            containerRegistry.RegisterForNavigation<PetAlertPage>();
+            containerRegistry.RegisterForNavigation<PetAlertsHistoryPage>();
+            containerRegistry.RegisterForNavigation<PetFoundPage>();
+            containerRegistry.RegisterForNavigation<PetImagePage>();
+            containerRegistry.RegisterForNavigation<PetsPage>();
+            containerRegistry.RegisterForNavigation<PetTabbedPage>();
+            containerRegistry.RegisterForNavigation<ProfilePage>();
+            containerRegistry.RegisterForNavigation<PublicCommentsPage>();
+            containerRegistry.RegisterForNavigation<RegisterPage>();
+            containerRegistry.RegisterForNavigation<RememberPasswordPage>();
+            containerRegistry.RegisterForNavigation<ReportPage>();
+            containerRegistry.RegisterForNavigation<SettingsPage>();
+            containerRegistry.RegisterForNavigation<WelcomeMasterDetailPage>();
+            containerRegistry.RegisterForNavigation<WelcomePage>();
         }
 
         protected override void OnStart()

@@ -4,7 +4,6 @@ using LorlaLia.Dto.Response;
 using LorlaLia.Prism.Helpers;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Plugin.Geolocator;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

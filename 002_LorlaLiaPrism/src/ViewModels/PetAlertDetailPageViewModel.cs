@@ -109,14 +109,14 @@ namespace LorlaLia.Prism.ViewModels
                 // Sources other than PetAlert and OtherPetAlert give an empty name and leave
                 // ShowPetTypeGender unchanged.
                 PetAlertSource source = (PetAlertSource)PetAlertDetail.Source;
-                if (source == PetAlertSource.PetAlert)
+                if (source == PetAlertSource.Pet)
                 {
                     name = $"{PetAlertDetail.Name} ({PetAlertDetail.PetAlertType})";
                     // ShowPetTypeGender is only set as a side effect of reading PetName, so it
                     // reflects the alert only after PetName has been evaluated.
                     ShowPetTypeGender = true;
                 }
-                else if (source == PetAlertSource.OtherPetAlert)
+                else if (source == PetAlertSource.Free)
                 {
                     name = $"{PetAlertDetail.PetType} - {PetAlertDetail.PetGender} ({PetAlertDetail.PetAlertType})";
                     ShowPetTypeGender = false;
@@ -151,11 +151,11 @@ namespace LorlaLia.Prism.ViewModels
             // Source 1 and 2 map to the report sources; any other value sends source 0.
             if (PetAlertDetail.Source == 1)
             {
-                source = (int)ReportSource.PetAlert;
+                source = (int)ReportedHistorySourceTable.PetAlert;
             }
             else if (PetAlertDetail.Source == 2)
             {
-                source = (int)ReportSource.OtherPetAlert;
+                source = (int)ReportedHistorySourceTable.FreePetAlert;
             }
             NavigationParameters navigationParameters = GetNavigationParameters(source, PetAlertDetail.Id, PetAlertDetail.Code.ToString());
             await _navigationService.NavigateAsync("ReportPage", navigationParameters);
@@ -164,7 +164,7 @@ namespace LorlaLia.Prism.ViewModels
         private async void ReportOwnerAsync()
         {
             // Owner reports have no alert code, so a fixed placeholder code is passed instead.
-            NavigationParameters navigationParameters = GetNavigationParameters((int)ReportSource.Owner, PetAlertDetail.OwnerId, "000-000-000");
+            NavigationParameters navigationParameters = GetNavigationParameters((int)ReportedHistorySourceTable.Owner, PetAlertDetail.OwnerId, "000-000-000");
             await _navigationService.NavigateAsync("ReportPage", navigationParameters);
         }
 

@@ -1,7 +1,6 @@
 using LorlaLia.Dto.Response;
 using LorlaLia.Prism.Helpers;
 using Prism.Commands;
-using Prism.Events;
 using Prism.Navigation;
 using Newtonsoft.Json;
 using Plugin.Media;

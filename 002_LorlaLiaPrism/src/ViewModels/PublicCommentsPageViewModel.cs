@@ -5,7 +5,6 @@ using LorlaLia.Dto.Response;
 using LorlaLia.Prism.Helpers;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -3,7 +3,6 @@ using LorlaLia.Dto.Response;
 using LorlaLia.Prism.Helpers;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -14,6 +13,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarians.CropImage;
 using System;
+using LorlaLia.Common.Enums;
 using LorlaLia.Common.Services;
 using LorlaLia.Prism.Views;
 
@@ -256,7 +256,7 @@ namespace LorlaLia.Prism.ViewModels
             Settings.IsLoggedIn = true;
 
             // Decides whether the profile page later allows changing the picture and the password.
-            Settings.IsLocalUser = (ownerResult.Type == UserTypeResponse.Local);
+            Settings.IsLocalUser = (ownerResult.Type == (int)UserType.Local);
             
             await _sharedHelper.SetMapPinAlertsInSettingsAsync(url);
             await _sharedHelper.SetCombosDataInSettingsAsync(url, tokenResult.Token);

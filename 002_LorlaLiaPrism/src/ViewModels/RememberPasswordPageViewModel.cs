@@ -1,3 +1,4 @@
+using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Request;
 using LorlaLia.Prism.Helpers;

@@ -2,7 +2,6 @@ using Xamarin.Forms.Xaml;
 
 namespace LorlaLia.Prism.Views
 {
-    [XamlFilePath("Views\\DonatePage.xaml")]
     public partial class DonatePage
     {
         public DonatePage()

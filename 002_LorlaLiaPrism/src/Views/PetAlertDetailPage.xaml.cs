@@ -37,7 +37,7 @@ namespace LorlaLia.Prism.Views
                 pinTitle = alert.Name ?? "";
                 pinDetail = "Propietario: " + alert.OwnerName;
             }
-            else if (source == Common.Enums.PetAlertSource.Alert)
+            else if (source == Common.Enums.PetAlertSource.Free)
             {
                 pinTitle = $"{alert.PetType} {alert.PetGender} - {alert.PetAlertType}";
                 pinDetail = "Alerta de: " + alert.OwnerName;
