@@ -376,6 +376,7 @@ namespace LorlaLia.PhoneHost
             ToolbarItem item => item.Text ?? item.IconImageSource?.ToString(),
             Pin pin => pin.Label,
             Label label => label.Text,
+            Image image => image.Source?.ToString(),
             (ListView _, ViewCell cell, int _) => string.Join(" ", Descendants(cell.View).OfType<Label>().Select(l => l.Text)),
             Entry entry => entry.Placeholder,
             Editor editor => editor.Placeholder,

@@ -39,9 +39,10 @@ namespace LorlaLia.Prism.ViewModels
             }
             else
             {
-                // Every other entry is appended to the main shell as an absolute path, which
-                // replaces the whole navigation stack.
-                await _navigationService.NavigateAsync("/LorlaLiaMasterDetailPage/NavigationPage/" + this.PageName);
+                // Every other entry is appended to the shell as an absolute path, which replaces the
+                // whole navigation stack: the main shell for an owner, the welcome shell for a guest.
+                string shell = Settings.IsLoggedIn ? "LorlaLiaMasterDetailPage" : "WelcomeMasterDetailPage";
+                await _navigationService.NavigateAsync($"/{shell}/NavigationPage/" + this.PageName);
             }
         }
     }
