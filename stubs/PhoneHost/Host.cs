@@ -173,7 +173,11 @@ namespace LorlaLia.PhoneHost
                 case Button button: button.SendClicked(); break;
                 case ToolbarItem item: ((IMenuItemController)item).Activate(); break;
                 case Pin pin: pin.SendInfoWindowClick(); break;
-                case (ListView list, Cell cell, int index): list.NotifyRowTapped(index, cell); break;
+                case (ListView list, ViewCell cell, int index):
+                    View tappable = Descendants(cell.View).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+                    if (tappable != null) Tap(tappable);
+                    else list.NotifyRowTapped(index, cell);
+                    break;
                 case View view: view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view); break;
                 default: throw new ArgumentException("Eso no se puede tocar.");
             }
