@@ -259,12 +259,14 @@ namespace LorlaLia.PhoneHost
             Page page = Application.Current?.MainPage;
             var toolbar = new List<ToolbarItem>();
             string title = null;
+            string tabbedTitle = null;
             while (page != null && !(page is ContentPage))
             {
                 toolbar.AddRange(page.ToolbarItems);
                 title = string.IsNullOrEmpty(page.Title) ? title : page.Title;
                 if (page is TabbedPage tabbed)
                 {
+                    tabbedTitle = tabbed.Title;
                     text.AppendLine("Pestañas: " + string.Join(" | ", tabbed.Children.Select((c, i) =>
                         $"{i + 1}. {c.Title ?? c.GetType().Name}{(c == tabbed.CurrentPage ? " (*)" : string.Empty)}")));
                 }
@@ -278,7 +280,7 @@ namespace LorlaLia.PhoneHost
                 return "(sin página)";
             }
             toolbar.AddRange(page.ToolbarItems);
-            var header = new StringBuilder($"=== {page.Title ?? title} ===");
+            var header = new StringBuilder($"=== {tabbedTitle ?? page.Title ?? title} ===");
             foreach (ToolbarItem item in toolbar)
             {
                 header.Append($"  [{Number(item)}] <{item.Text ?? item.IconImageSource?.ToString()}>");

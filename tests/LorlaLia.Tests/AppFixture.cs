@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using LorlaLia.Backend;
+using LorlaLia.Common.Enums;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Dto.Response;
 using LorlaLia.PhoneHost;
@@ -43,6 +44,21 @@ namespace LorlaLia.Tests
             var user = new User { Id = Store.NextId(), FirstName = "Ana", LastName = "Ruiz", Email = email, Password = password, ImageUrl = Url + "/images/ana.jpg" };
             Store.Users.Add(user);
             return user;
+        }
+
+        public Pet AddPet(User owner, string name, PetStatus status = PetStatus.Active)
+        {
+            var pet = new Pet { Id = Store.NextId(), OwnerId = owner.Id, Name = name, ImageUrl = Url + "/images/pet.jpg", PetTypeId = 1, PetGenderId = 2, Breed = "Mestizo", Born = new DateTime(2020, 1, 1), Comment = "Manchas", StatusId = (int)status };
+            Store.Pets.Add(pet);
+            return pet;
+        }
+
+        public static string GalleryPhoto()
+        {
+            string photo = Path.GetTempFileName();
+            File.WriteAllBytes(photo, new byte[] { 7, 8, 9 });
+            Environment.SetEnvironmentVariable("LORLALIA_GALLERY_PHOTO", photo);
+            return photo;
         }
 
         /// <summary>
