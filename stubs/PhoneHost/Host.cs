@@ -40,6 +40,8 @@ namespace LorlaLia.PhoneHost
                 DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
                 MessagingCenter.Subscribe<Page, AlertArguments>(host, Page.AlertSignalName, (_, alert) => host._dialogs.Add(alert));
                 MessagingCenter.Subscribe<Page, ActionSheetArguments>(host, Page.ActionSheetSignalName, (_, sheet) => host._dialogs.Add(sheet));
+                App.ShallNavigate = false;
+                App.PageName = null;
                 for (int i = 0; i + 1 < args.Length; i += 2)
                 {
                     switch (args[i])

@@ -3,7 +3,6 @@ using System.Net.Sockets;
 using LorlaLia.Backend;
 using LorlaLia.Common.Enums;
 using LorlaLia.Common.Helpers;
-using LorlaLia.Dto.Response;
 using LorlaLia.PhoneHost;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
@@ -53,6 +52,13 @@ namespace LorlaLia.Tests
             return pet;
         }
 
+        public Alert AddAlert(User owner, Pet pet, double latitude, double longitude)
+        {
+            var alert = new Alert { Id = Store.NextId(), Source = pet != null ? PetAlertSource.Pet : PetAlertSource.Free, OwnerId = owner.Id, PetId = pet?.Id ?? 0, PetTypeId = 2, PetGenderId = 1, PetAlertTypeId = pet != null ? 1 : 2, ImageUrl = Url + "/images/alert.jpg", Comment = "Cerca del parque", Latitude = latitude, Longitude = longitude };
+            Store.Alerts.Add(alert);
+            return alert;
+        }
+
         public static string GalleryPhoto()
         {
             string photo = Path.GetTempFileName();
@@ -72,7 +78,7 @@ namespace LorlaLia.Tests
             Settings.PetTypes = JsonConvert.SerializeObject(Store.PetTypes);
             Settings.PetGenders = JsonConvert.SerializeObject(Store.PetGenders);
             Settings.PetAlertTypes = JsonConvert.SerializeObject(Store.PetAlertTypes);
-            Settings.MapPinAlerts = JsonConvert.SerializeObject(new List<MapPinPetAlertResponse>());
+            Settings.MapPinAlerts = JsonConvert.SerializeObject(Store.Alerts.Where(a => a.StatusId == (int)PetAlertStatus.Active).Select(Store.ToMapPin).ToList());
             Settings.IsRemembered = true;
             Settings.IsLoggedIn = true;
             Settings.IsLocalUser = true;
