@@ -56,5 +56,24 @@ namespace LorlaLia.Tests
                 Environment.SetEnvironmentVariable("LORLALIA_API_URL", _fixture.Url);
             }
         }
+    
+        [Fact]
+        public async Task BackendRefusesUnissuedRegistrationCodeAndFourthPetPhoto()
+        {
+            var refused = await _apiService.RegisterUserAsync("https://unused.example", "/api/Account/RegisterUser",
+                new RegisterUserRequest { Email = "code@mail.example", Password = "secreto1", ImageArray = new byte[] { 1 }, RegistrationCode = "ZZZZZZ" });
+            Assert.False(refused.IsSuccess);
+            Assert.Null(_fixture.Store.FindUser("code@mail.example"));
+
+            var owner = _fixture.AddUser("photos@mail.example");
+            var pet = _fixture.AddPet(owner, "Kira");
+            string token = _fixture.Store.CreateToken(owner).Token;
+            for (int i = 0; i < ValuesConst.MaxPetImages; i++)
+            {
+                Assert.True((await _apiService.PostAsync("https://unused.example", "/api/Pets/AddPetImage", new PetImageRequest { PetId = pet.Id, ImageArray = new byte[] { 1 } }, "bearer", token)).IsSuccess);
+            }
+            var fourth = await _apiService.PostAsync("https://unused.example", "/api/Pets/AddPetImage", new PetImageRequest { PetId = pet.Id, ImageArray = new byte[] { 1 } }, "bearer", token);
+            Assert.Equal(MessagesConst.PetImageMaxReached, fourth.Message);
+        }
     }
 }
