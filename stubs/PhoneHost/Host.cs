@@ -223,6 +223,15 @@ namespace LorlaLia.PhoneHost
             return (page as MasterDetailPage)?.Detail as NavigationPage ?? page as NavigationPage;
         }
 
+        /// <summary>
+        /// The page a container page shows now: the menu or detail, the top of the stack, the
+        /// current tab; null for a content page.
+        /// </summary>
+        private static Page Shown(Page page) => page is MasterDetailPage m ? (m.IsPresented ? m.Master : m.Detail)
+            : page is NavigationPage n ? n.CurrentPage
+            : page is TabbedPage t ? t.CurrentPage
+            : null;
+
         private IEnumerable<T> Visible<T>()
         {
             var pages = new List<object>();
@@ -230,10 +239,7 @@ namespace LorlaLia.PhoneHost
             while (page != null)
             {
                 pages.Add(page);
-                page = page is MasterDetailPage m ? (m.IsPresented ? m.Master : m.Detail)
-                    : page is NavigationPage n ? n.CurrentPage
-                    : page is TabbedPage t ? t.CurrentPage
-                    : null;
+                page = Shown(page);
             }
             return pages.Concat(Descendants(pages.OfType<ContentPage>().LastOrDefault()?.Content)).OfType<T>();
         }
@@ -272,10 +278,7 @@ namespace LorlaLia.PhoneHost
                     text.AppendLine("Pestañas: " + string.Join(" | ", tabbed.Children.Select((c, i) =>
                         $"{i + 1}. {c.Title ?? c.GetType().Name}{(c == tabbed.CurrentPage ? " (*)" : string.Empty)}")));
                 }
-                page = page is MasterDetailPage m ? (m.IsPresented ? m.Master : m.Detail)
-                    : page is NavigationPage n ? n.CurrentPage
-                    : page is TabbedPage t ? t.CurrentPage
-                    : null;
+                page = Shown(page);
             }
             if (page == null)
             {
