@@ -43,7 +43,7 @@ namespace LorlaLia.Backend
 
             app.MapPost("/api/Account/RegisterUser", (RegisterUserRequest request, HttpContext context) =>
             {
-                if (string.IsNullOrEmpty(request.RegistrationCode) || !store.RegistrationCodes.Remove(request.RegistrationCode))
+                if (string.IsNullOrEmpty(request.RegistrationCode) || !store.RegistrationCodes.Contains(request.RegistrationCode))
                 {
                     return Bad(MessagesConst.BadRequest);
                 }
@@ -55,6 +55,7 @@ namespace LorlaLia.Backend
                 {
                     return Bad(MessagesConst.OwnerImageRequired);
                 }
+                store.RegistrationCodes.Remove(request.RegistrationCode);
                 store.Users.Add(new User
                 {
                     Id = store.NextId(),
@@ -351,7 +352,6 @@ namespace LorlaLia.Backend
                     foreach (Alert alert in store.Alerts.Where(a => a.PetId == pet.Id && a.StatusId == (int)PetAlertStatus.Active))
                     {
                         alert.StatusId = (int)PetAlertStatus.Solved;
-                        alert.AditionalComment = request.Comments;
                     }
                     return Ok(MessagesConst.Congratulations);
                 }));

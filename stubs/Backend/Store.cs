@@ -50,7 +50,6 @@ namespace LorlaLia.Backend
         public int PetAlertTypeId { get; set; }
         public string ImageUrl { get; set; }
         public string Comment { get; set; }
-        public string AditionalComment { get; set; }
         public double Latitude { get; set; }
         public double Longitude { get; set; }
         public int StatusId { get; set; } = (int)PetAlertStatus.Active;
@@ -142,6 +141,7 @@ namespace LorlaLia.Backend
                 Code = a.Code.ToString(),
                 IconUrl = "ic_notifications_active",
                 ImageUrl = a.ImageUrl,
+                Title = $"{PetTypeName(a.PetTypeId)} - {PetGenderName(a.PetGenderId)}",
                 PetType = PetTypeName(a.PetTypeId),
                 GenderType = PetGenderName(a.PetGenderId),
                 AlertType = PetAlertTypeName(a.PetAlertTypeId),
@@ -196,7 +196,6 @@ namespace LorlaLia.Backend
                 IconUrl = "ic_notifications_active",
                 Label = alert.Source == PetAlertSource.Pet ? pet?.Name : $"{PetTypeName(alert.PetTypeId)} - {PetGenderName(alert.PetGenderId)}",
                 Address = PetAlertTypeName(alert.PetAlertTypeId),
-                District = alert.Comment,
                 Latitude = alert.Latitude,
                 Longitude = alert.Longitude,
                 CreatedOn = alert.CreatedOn,

@@ -31,6 +31,5 @@ namespace FFImageLoading.Work
     /// </summary>
     public interface ITransformation
     {
-        string Key { get; }
     }
 }

@@ -1,23 +1,18 @@
 // Stand-in for FFImageLoading.Transformations: the transformations the XAML names. Nothing is
-// drawn here, so each only names itself.
+// drawn here, so they do nothing.
 using FFImageLoading.Work;
 
 namespace FFImageLoading.Transformations
 {
     public class CircleTransformation : ITransformation
     {
-        public string Key => "Circle";
     }
 
     public class CornersTransformation : ITransformation
     {
-        public string Key => "Corners";
     }
 
     public class RoundedTransformation : ITransformation
     {
-        public double Radius { get; set; }
-
-        public string Key => "Rounded";
     }
 }

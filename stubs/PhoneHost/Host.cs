@@ -127,14 +127,14 @@ namespace LorlaLia.PhoneHost
             switch (verb)
             {
                 case "tap": Tap(Find(rest)); break;
-                case "type": Type(Find(pair[0]), pair.Length > 1 ? pair[1] : string.Empty); break;
+                case "type": Type(Enabled(Find(pair[0])), pair.Length > 1 ? pair[1] : string.Empty); break;
                 case "pick":
-                    var picker = (Picker)Find(pair[0]);
+                    var picker = (Picker)Enabled(Find(pair[0]));
                     int index = picker.Items.IndexOf(pair.Length > 1 ? pair[1] : string.Empty);
                     picker.SelectedIndex = index >= 0 ? index : throw new ArgumentException("No existe esa opción.");
                     break;
                 case "toggle":
-                    object control = Find(rest);
+                    object control = Enabled(Find(rest));
                     if (control is Switch switchControl) switchControl.IsToggled = !switchControl.IsToggled;
                     else ((CheckBox)control).IsChecked = !((CheckBox)control).IsChecked;
                     break;
@@ -167,6 +167,12 @@ namespace LorlaLia.PhoneHost
             return _controls.FirstOrDefault(c => Describe(c).Contains(key, StringComparison.OrdinalIgnoreCase))
                 ?? throw new ArgumentException($"No hay nada que se llame \"{key}\".");
         }
+
+        /// <summary>
+        /// A control whose IsEnabled is false takes no input, as on a phone.
+        /// </summary>
+        private static object Enabled(object control) =>
+            control is VisualElement { IsEnabled: false } ? throw new InvalidOperationException("Ese control está desactivado.") : control;
 
         private static void Tap(object control)
         {
@@ -307,6 +313,8 @@ namespace LorlaLia.PhoneHost
             return _controls.Count;
         }
 
+        private string Mark(VisualElement control) => $"[{Number(control)}]{(control.IsEnabled ? string.Empty : " (desactivado)")}";
+
         private void RenderView(View view, StringBuilder text, int depth)
         {
             if (view == null || !view.IsVisible)
@@ -329,22 +337,22 @@ namespace LorlaLia.PhoneHost
                     text.AppendLine($"{indent}[{Number(button)}] [ {button.Text} ]");
                     break;
                 case Entry entry:
-                    text.AppendLine($"{indent}[{Number(entry)}] {entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
+                    text.AppendLine($"{indent}{Mark(entry)} {entry.Placeholder}: {(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text)}");
                     break;
                 case Editor editor:
-                    text.AppendLine($"{indent}[{Number(editor)}] {editor.Placeholder}: {editor.Text}");
+                    text.AppendLine($"{indent}{Mark(editor)} {editor.Placeholder}: {editor.Text}");
                     break;
                 case Switch switchControl:
-                    text.AppendLine($"{indent}[{Number(switchControl)}] interruptor: {(switchControl.IsToggled ? "sí" : "no")}");
+                    text.AppendLine($"{indent}{Mark(switchControl)} interruptor: {(switchControl.IsToggled ? "sí" : "no")}");
                     break;
                 case CheckBox checkBox:
-                    text.AppendLine($"{indent}[{Number(checkBox)}] [{(checkBox.IsChecked ? "x" : " ")}]");
+                    text.AppendLine($"{indent}{Mark(checkBox)} [{(checkBox.IsChecked ? "x" : " ")}]");
                     break;
                 case Picker picker:
-                    text.AppendLine($"{indent}[{Number(picker)}] {picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "-")} ({string.Join(", ", picker.Items)})");
+                    text.AppendLine($"{indent}{Mark(picker)} {picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "-")} ({string.Join(", ", picker.Items)})");
                     break;
                 case DatePicker datePicker:
-                    text.AppendLine($"{indent}[{Number(datePicker)}] fecha: {datePicker.Date:dd/MM/yyyy}");
+                    text.AppendLine($"{indent}{Mark(datePicker)} fecha: {datePicker.Date:dd/MM/yyyy}");
                     break;
                 case ActivityIndicator indicator:
                     if (indicator.IsRunning) text.AppendLine(indent + "(... ocupado ...)");

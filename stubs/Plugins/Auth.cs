@@ -29,7 +29,6 @@ namespace Xamarin.Auth
 
     public class AuthenticatorErrorEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class OAuth2Authenticator

@@ -7,15 +7,12 @@ namespace Xamarians.CropImage
 {
     public enum CropRatioType
     {
-        None,
         Square,
         Profile
     }
 
     public class CropResult
     {
-        public bool IsSuccess { get; set; }
-
         public string FilePath { get; set; }
     }
 
@@ -27,7 +24,7 @@ namespace Xamarians.CropImage
         {
             string croppedPath = Path.Combine(Path.GetTempPath(), $"crop_{Path.GetRandomFileName()}{Path.GetExtension(filePath)}");
             File.Copy(filePath, croppedPath);
-            return Task.FromResult(new CropResult { IsSuccess = true, FilePath = croppedPath });
+            return Task.FromResult(new CropResult { FilePath = croppedPath });
         }
     }
 }

@@ -38,10 +38,7 @@ namespace Plugin.Media.Abstractions
 {
     public enum PhotoSize
     {
-        Small,
-        Medium,
-        Large,
-        Full
+        Small
     }
 
     public class StoreCameraMediaOptions
@@ -55,7 +52,6 @@ namespace Plugin.Media.Abstractions
 
     public class PickMediaOptions
     {
-        public PhotoSize PhotoSize { get; set; }
     }
 
     public class MediaFile : IDisposable

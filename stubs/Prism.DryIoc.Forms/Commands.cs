@@ -13,14 +13,10 @@ namespace Prism.Commands
             _executeMethod = executeMethod;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged { add { } remove { } }
 
         public bool CanExecute(object parameter) => true;
 
         public void Execute(object parameter) => _executeMethod();
-
-        public void Execute() => _executeMethod();
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 }

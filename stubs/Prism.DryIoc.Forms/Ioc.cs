@@ -11,8 +11,6 @@ namespace Prism.Ioc
     {
         IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom;
 
-        IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : TFrom;
-
         IContainerRegistry RegisterInstance<TFrom>(TFrom instance);
 
         IContainerRegistry RegisterForNavigation<TView>(string name = null);
@@ -35,13 +33,6 @@ namespace Prism.Ioc
         public IContainerRegistry Register<TFrom, TTo>() where TTo : TFrom
         {
             _factories[typeof(TFrom)] = () => Build(typeof(TTo));
-            return this;
-        }
-
-        public IContainerRegistry RegisterSingleton<TFrom, TTo>() where TTo : TFrom
-        {
-            var instance = new Lazy<object>(() => Build(typeof(TTo)));
-            _factories[typeof(TFrom)] = () => instance.Value;
             return this;
         }
 

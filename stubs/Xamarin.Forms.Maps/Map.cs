@@ -7,16 +7,11 @@ namespace Xamarin.Forms.Maps
 {
     public enum MapType
     {
-        Street,
-        Satellite,
-        Hybrid
+        Street
     }
 
     public enum PinType
     {
-        Generic,
-        Place,
-        SavedPin,
         SearchResult
     }
 
@@ -35,34 +30,16 @@ namespace Xamarin.Forms.Maps
 
     public struct Distance
     {
-        private Distance(double meters)
-        {
-            Meters = meters;
-        }
-
-        public double Meters { get; }
-
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
+        public static Distance FromKilometers(double kilometers) => new Distance();
     }
 
     public class MapSpan
     {
-        public MapSpan(Position center, Distance radius)
-        {
-            Center = center;
-            Radius = radius;
-        }
-
-        public Position Center { get; }
-
-        public Distance Radius { get; }
-
-        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(center, radius);
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan();
     }
 
     public class PinClickedEventArgs : EventArgs
     {
-        public bool HideInfoWindow { get; set; }
     }
 
     public class Pin : Element
@@ -80,11 +57,9 @@ namespace Xamarin.Forms.Maps
         /// <summary>
         /// What the platform calls when the user taps the pin's info window.
         /// </summary>
-        public bool SendInfoWindowClick()
+        public void SendInfoWindowClick()
         {
-            var args = new PinClickedEventArgs();
-            InfoWindowClicked?.Invoke(this, args);
-            return args.HideInfoWindow;
+            InfoWindowClicked?.Invoke(this, new PinClickedEventArgs());
         }
     }
 
@@ -96,11 +71,11 @@ namespace Xamarin.Forms.Maps
 
         public bool IsShowingUser { get; set; }
 
-        public MapSpan VisibleRegion { get; private set; }
-
+        /// <summary>
+        /// There is no map drawn here, so there is no region to move to.
+        /// </summary>
         public void MoveToRegion(MapSpan mapSpan)
         {
-            VisibleRegion = mapSpan;
         }
     }
 }

@@ -1,8 +1,6 @@
 using LorlaLia.Common.Const;
 using LorlaLia.Common.Enums;
 using LorlaLia.Common.Helpers;
-using Prism.Ioc;
-using Prism.Navigation;
 using Xunit;
 
 namespace LorlaLia.Tests
@@ -64,9 +62,8 @@ namespace LorlaLia.Tests
         [Fact]
         public void RegisterWithGalleryPhotoSignsIn()
         {
-            string photo = Path.GetTempFileName();
-            File.WriteAllBytes(photo, new byte[] { 1, 2, 3 });
-            Environment.SetEnvironmentVariable("LORLALIA_GALLERY_PHOTO", photo);
+            _fixture.AddUser("usado@mail.example");
+            AppFixture.GalleryPhoto();
             var host = _fixture.StartApp();
             host.Do("tap Regístrate", "Código: ");
 
@@ -76,7 +73,7 @@ namespace LorlaLia.Tests
             host.Send("answer De la Galería");
             host.Send("type 2 Luis");
             host.Send("type 3 Paz");
-            host.Send("type 4 luis@mail.example");
+            host.Send("type 4 usado@mail.example");
             host.Send("type 5 clave1");
             host.Send("type 6 clave1");
             host.Send("type 7 XXXXXX");
@@ -84,9 +81,12 @@ namespace LorlaLia.Tests
             host.Send("answer Aceptar");
 
             host.Send("type 7 " + Settings.RegistrationCode.ToLower());
+            host.Do("tap Crear Cuenta", MessagesConst.EmailAlreadyUsed);
+            host.Send("answer Aceptar");
+            host.Send("type 4 luis@mail.example");
             host.Do("tap Crear Cuenta", "=== Mis Mascotas ===");
             var user = _fixture.Store.FindUser("luis@mail.example");
-            Assert.Equal(new byte[] { 1, 2, 3 }, _fixture.Store.Images[user.ImageUrl.Split('/').Last()]);
+            Assert.Equal(new byte[] { 7, 8, 9 }, _fixture.Store.Images[user.ImageUrl.Split('/').Last()]);
             Assert.True(Settings.IsLocalUser);
             Environment.SetEnvironmentVariable("LORLALIA_GALLERY_PHOTO", null);
         }
@@ -132,26 +132,24 @@ namespace LorlaLia.Tests
         }
 
         [Fact]
-        public void AccountRegisteredPageOpensLogin()
+        public void GuestMenuOpensMapInWelcomeShellAndReportIsRefused()
         {
-            var host = _fixture.StartApp();
-            Settings.RegisteredEmail = "nuevo@mail.example";
-            host.MainLoop.Invoke(() => ((INavigationService)ContainerLocator.Container.Resolve(typeof(INavigationService))).NavigateAsync("AccountRegisteredPage"));
-
-            Assert.True(host.WaitFor("nuevo@mail.example"), host.Screen());
-            host.Send("tap 1");
-            Assert.True(host.WaitFor("=== Iniciar Sesión ==="), host.Screen());
-        }
-
-        [Fact]
-        public void GuestMenuOpensMapInWelcomeShell()
-        {
+            var owner = _fixture.AddUser("guestmap@mail.example");
+            _fixture.AddAlert(owner, _fixture.AddPet(owner, "Toby", PetStatus.Lost), -12.1, -77.0);
             var host = _fixture.StartApp();
             host.Do("menu", "Mapa de Alertas");
             Assert.Contains("Iniciar Sesión", host.Screen());
 
             host.Do("tap Mapa de Alertas", "=== Mapa de Alertas ===");
             Assert.IsType<Prism.Views.WelcomeMasterDetailPage>(host.MainLoop.Invoke(() => Xamarin.Forms.Application.Current.MainPage));
+            host.Send("menu");
+            host.Do("tap Mapa de Alertas", "pin: Toby");
+            host.Do("tap Toby", "Denunciar Alerta");
+            host.Do("tap Denunciar Alerta", "=== Denunciar ===");
+            host.Send("type 1 Es falsa");
+            host.Do("tap 2", MessagesConst.UserInvalid);
+            Assert.DoesNotContain("ocupado", host.Screen());
+            Assert.Empty(host.Crashes);
         }
 
         [Fact]

@@ -30,6 +30,7 @@ namespace LorlaLia.Tests
             host.Send("back");
 
             host.Do("tab 2", "Resolver");
+            Assert.Contains("Gato - Macho", host.Screen());
             host.Do("tap Resolver", "Alerta Resuelta.");
             Assert.Equal((int)PetAlertStatus.Solved, other.StatusId);
         }

@@ -30,6 +30,7 @@ namespace LorlaLia.Tests
         {
             var host = OpenFromMenu("profile@mail.example", "Mi Perfil", "Mi Perfil", out var owner);
 
+            Assert.Equal("No se pudo: Ese control está desactivado.", host.Send("type 5 otro@mail.example"));
             host.Send("type 3 ");
             host.Do("tap Actualizar", "Debes ingresar tus nombres.");
             host.Send("answer Aceptar");

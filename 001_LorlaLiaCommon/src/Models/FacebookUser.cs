@@ -7,8 +7,6 @@ namespace LorlaLia.Common.Models
     {
         public string Id { get; set; }
 
-        public string Name { get; set; }
-
         public string First_Name { get; set; }
 
         public string Last_Name { get; set; }

@@ -61,6 +61,7 @@ namespace LorlaLia.Prism.ViewModels
                 Code = fp.Code,
                 IconUrl = fp.IconUrl,
                 ImageUrl = fp.ImageUrl,
+                Title = fp.Title,
                 PetType = fp.PetType,
                 GenderType = fp.GenderType,
                 AlertType = fp.AlertType,

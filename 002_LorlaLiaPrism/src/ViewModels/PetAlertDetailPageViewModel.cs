@@ -106,7 +106,7 @@ namespace LorlaLia.Prism.ViewModels
             get
             {
                 string name = string.Empty;
-                // Sources other than PetAlert and OtherPetAlert give an empty name and leave
+                // Sources other than Pet and Free give an empty name and leave
                 // ShowPetTypeGender unchanged.
                 PetAlertSource source = (PetAlertSource)PetAlertDetail.Source;
                 if (source == PetAlertSource.Pet)

@@ -103,12 +103,6 @@ namespace LorlaLia.Prism.ViewModels
 
         private async void AddImageAsync()
         {
-            if (_file == null)
-            {
-                await ShowErrorMessage(AppLanguages.ImageRequiredError);
-                return;
-            }
-
             Processing(true);
             var url = "https://api.lostpets.example";
             if (!await CheckConnection(url))

@@ -65,8 +65,8 @@ namespace LorlaLia.Prism.ViewModels
 
             var token = JsonConvert.DeserializeObject<TokenResponse>(Settings.Token);
             var owner = JsonConvert.DeserializeObject<OwnerResponse>(Settings.Owner);
-            var request = new ReportRequest { Source = _source, Id = _id, Code = _code, OwnerId = owner.Id, Comment = Comment };
-            var response = await _apiService.PostAsync(url, "/api/Reports/AddReport", request, "bearer", token.Token);
+            var request = new ReportRequest { Source = _source, Id = _id, Code = _code, OwnerId = owner?.Id ?? 0, Comment = Comment };
+            var response = await _apiService.PostAsync(url, "/api/Reports/AddReport", request, "bearer", token?.Token);
             Processing(false);
             if (!response.IsSuccess)
             {

@@ -28,7 +28,7 @@ namespace LorlaLia.Prism.Views
             var latitude = alert.Latitude;
             var longitude = alert.Longitude;
 
-            // Any source other than Pet or Alert keeps these empty, giving a pin with no text.
+            // Any source other than Pet or Free keeps these empty, giving a pin with no text.
             string pinTitle = string.Empty;
             string pinDetail = string.Empty;
 

@@ -12,6 +12,8 @@ namespace LorlaLia.Dto.Response
 
         public string ImageUrl { get; set; }
 
+        public string Title { get; set; }
+
         public string PetType { get; set; }
 
         public string GenderType { get; set; }
