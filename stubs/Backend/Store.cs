@@ -113,6 +113,11 @@ namespace LorlaLia.Backend
         public string PetGenderName(int id) => PetGenders.FirstOrDefault(t => t.Id == id)?.Name;
         public string PetAlertTypeName(int id) => PetAlertTypes.FirstOrDefault(t => t.Id == id)?.Name;
 
+        /// <summary>
+        /// How an alert about another animal names it: pet type - gender.
+        /// </summary>
+        public string TypeAndGender(Alert alert) => $"{PetTypeName(alert.PetTypeId)} - {PetGenderName(alert.PetGenderId)}";
+
         public static string AlertStatusName(int statusId) => ((PetAlertStatus)statusId) switch
         {
             PetAlertStatus.Active => "Activa",
@@ -141,7 +146,7 @@ namespace LorlaLia.Backend
                 Code = a.Code.ToString(),
                 IconUrl = "ic_notifications_active",
                 ImageUrl = a.ImageUrl,
-                Title = $"{PetTypeName(a.PetTypeId)} - {PetGenderName(a.PetGenderId)}",
+                Title = TypeAndGender(a),
                 PetType = PetTypeName(a.PetTypeId),
                 GenderType = PetGenderName(a.PetGenderId),
                 AlertType = PetAlertTypeName(a.PetAlertTypeId),
@@ -194,7 +199,7 @@ namespace LorlaLia.Backend
                 Code = alert.Code.ToString(),
                 Source = (int)alert.Source,
                 IconUrl = "ic_notifications_active",
-                Label = alert.Source == PetAlertSource.Pet ? pet?.Name : $"{PetTypeName(alert.PetTypeId)} - {PetGenderName(alert.PetGenderId)}",
+                Label = alert.Source == PetAlertSource.Pet ? pet?.Name : TypeAndGender(alert),
                 Address = PetAlertTypeName(alert.PetAlertTypeId),
                 Latitude = alert.Latitude,
                 Longitude = alert.Longitude,
