@@ -56,7 +56,7 @@ namespace Plugin.Media.Abstractions
 
     public class MediaFile : IDisposable
     {
-        private readonly Func<Stream> _streamGetter;
+        private Func<Stream> _streamGetter;
 
         public MediaFile(string path, Func<Stream> streamGetter)
         {
@@ -66,10 +66,14 @@ namespace Plugin.Media.Abstractions
 
         public string Path { get; }
 
-        public Stream GetStream() => _streamGetter();
+        /// <summary>
+        /// A disposed file hands back no stream.
+        /// </summary>
+        public Stream GetStream() => _streamGetter != null ? _streamGetter() : throw new ObjectDisposedException(nameof(MediaFile));
 
         public void Dispose()
         {
+            _streamGetter = null;
         }
     }
 }

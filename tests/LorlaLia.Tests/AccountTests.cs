@@ -71,6 +71,9 @@ namespace LorlaLia.Tests
             host.Send("answer Aceptar");
             host.Do("tap no_user_primary", "De la Galería");
             host.Send("answer De la Galería");
+            Environment.SetEnvironmentVariable("LORLALIA_GALLERY_PHOTO", null);
+            host.Do("tap 1", "De la Galería");
+            host.Send("answer De la Galería");
             host.Send("type 2 Luis");
             host.Send("type 3 Paz");
             host.Send("type 4 usado@mail.example");

@@ -1,5 +1,7 @@
 using LorlaLia.Common.Const;
 using LorlaLia.Common.Enums;
+using LorlaLia.Common.Helpers;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace LorlaLia.Tests
@@ -31,6 +33,11 @@ namespace LorlaLia.Tests
 
             host.Do("tab 2", "Resolver");
             Assert.Contains("Gato - Macho", host.Screen());
+            var code = other.Code;
+            other.Code = Guid.NewGuid();
+            host.Do("tap Gato - Macho", "No se puden ver los detalles.");
+            host.Send("answer Aceptar");
+            other.Code = code;
             host.Do("tap Resolver", "Alerta Resuelta.");
             Assert.Equal((int)PetAlertStatus.Solved, other.StatusId);
         }
@@ -65,6 +72,10 @@ namespace LorlaLia.Tests
             Environment.SetEnvironmentVariable("LORLALIA_POSITION", "-12.05,-77.04");
             try
             {
+                var restore = _fixture.EndSessions(owner);
+                host.Do("tap Enviar Alerta", MessagesConst.UserInvalid);
+                host.Send("answer Aceptar");
+                restore();
                 host.Do("tap Enviar Alerta", "Alerta Creada.");
             }
             finally
@@ -99,6 +110,11 @@ namespace LorlaLia.Tests
                 string list = host.Screen();
                 Assert.True(list.IndexOf("56 mts") < list.IndexOf("11.1 kms"), list);
                 host.Do("tap Cerca", "Cerca (Perdido)");
+
+                Environment.SetEnvironmentVariable("LORLALIA_POSITION", null);
+                host.Send("back");
+                host.Do("tap ic_action_map", "=== Mapa de Alertas ===");
+                host.Do("tap ic_action_list_alt", MessagesConst.LatLongNotFound);
             }
             finally
             {
@@ -112,6 +128,12 @@ namespace LorlaLia.Tests
             var owner = _fixture.AddUser("deeplink@mail.example");
             var alert = _fixture.AddAlert(owner, _fixture.AddPet(owner, "Rocky", PetStatus.Lost), -12.1, -77.0);
             _fixture.RememberSession(owner);
+            Settings.PetAlertDetail = JsonConvert.SerializeObject(_fixture.Store.ToDetail(alert));
+
+            var removed = _fixture.StartApp("--page", "MapPage", "--code", Guid.NewGuid().ToString(), "--source", "1");
+            Assert.True(removed.WaitFor("No se puden ver los detalles."), removed.Screen());
+            removed.Do("answer Aceptar", "=== Mapa de Alertas ===");
+            Assert.False(removed.WaitFor("Rocky (Perdido)", 2), removed.Screen());
 
             var host = _fixture.StartApp("--page", "MapPage", "--code", alert.Code.ToString(), "--source", "1");
             Assert.True(host.WaitFor("Rocky (Perdido)"), host.Screen());

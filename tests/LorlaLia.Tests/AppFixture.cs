@@ -84,6 +84,17 @@ namespace LorlaLia.Tests
             Settings.IsLocalUser = true;
         }
 
+        /// <summary>
+        /// Ends the user's sessions on the server, so the next call is refused; the returned action
+        /// brings them back.
+        /// </summary>
+        public Action EndSessions(User user)
+        {
+            var sessions = Store.Tokens.Where(t => t.Value.Email == user.Email).ToList();
+            sessions.ForEach(t => Store.Tokens.Remove(t.Key));
+            return () => sessions.ForEach(t => Store.Tokens[t.Key] = t.Value);
+        }
+
         public Host StartApp(params string[] args)
         {
             Host host = Host.Start(args);

@@ -36,9 +36,18 @@ namespace LorlaLia.Tests
             host.Send("answer Aceptar");
             host.Send("type 3 Ana María");
             host.Send("type 6 999888777");
+            AppFixture.GalleryPhoto();
+            host.Do("tap ana.jpg", "De la Galería");
+            host.Send("answer De la Galería");
+            Environment.SetEnvironmentVariable("LORLALIA_GALLERY_PHOTO", null);
+            var restore = _fixture.EndSessions(owner);
+            host.Do("tap Actualizar", MessagesConst.UserInvalid);
+            host.Send("answer Aceptar");
+            restore();
             host.Do("tap Actualizar", "Usuario Actualizado.");
             Assert.Equal(("Ana María", "999888777"), (owner.FirstName, owner.PhoneNumber));
             Assert.Contains("Ana María", Settings.Owner);
+            Assert.Equal(new byte[] { 7, 8, 9 }, _fixture.Store.Images[owner.ImageUrl.Split('/').Last()]);
         }
 
         [Fact]
@@ -98,6 +107,10 @@ namespace LorlaLia.Tests
             host.Send("answer Aceptar");
             Assert.True(host.WaitFor("Muy buena app"), host.Screen());
             Assert.Single(_fixture.Store.PublicComments, c => c.OwnerId == owner.Id);
+
+            _fixture.Store.PublicComments.Clear();
+            host.Send("pull");
+            Assert.True(host.WaitFor("Agrega tu Comentario"), host.Screen());
         }
 
         [Fact]

@@ -62,6 +62,10 @@ namespace LorlaLia.Tests
             host.Send("type 5 Pastor");
             host.Send("type 6 05/03/2021");
             host.Send("type 7 Negro y fuego");
+            var restore = _fixture.EndSessions(owner);
+            host.Do("tap Agregar", MessagesConst.UserInvalid);
+            host.Send("answer Aceptar");
+            restore();
             host.Do("tap Agregar", "Mascota Creada.");
             host.Send("answer Aceptar");
 

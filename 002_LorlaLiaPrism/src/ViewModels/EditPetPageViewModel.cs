@@ -158,11 +158,12 @@ namespace LorlaLia.Prism.ViewModels
                                                                                null,
                                                                                AppLanguages.FromGallery,
                                                                                AppLanguages.FromCamera);
-            if (action == AppLanguages.Cancel)
+            if (action == null || action == AppLanguages.Cancel)
             {
                 return;
             }
 
+            MediaFile file;
             if (action == AppLanguages.FromCamera)
             {
                 if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
@@ -172,7 +173,7 @@ namespace LorlaLia.Prism.ViewModels
                 }
 
                 // A small photo size keeps the uploaded image array small.
-                _file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
+                file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
                 {
                     Directory = "Sample",
                     Name = "profile.jpg",
@@ -187,14 +188,19 @@ namespace LorlaLia.Prism.ViewModels
                     return;
                 }
 
-                _file = await CrossMedia.Current.PickPhotoAsync();
+                file = await CrossMedia.Current.PickPhotoAsync();
             }
 
-            // A null file means no photo came back, so the shown image and _imageSelected are left
-            // as they were.
-            if (_file != null)
+            // A null file or crop path means no photo came back, so the shown image, _file and
+            // _imageSelected are left as they were.
+            if (file != null)
             {
-                var result = await CropImageService.Instance.CropImage(_file.Path, Xamarians.CropImage.CropRatioType.Square);
+                var result = await CropImageService.Instance.CropImage(file.Path, Xamarians.CropImage.CropRatioType.Square);
+                if (string.IsNullOrEmpty(result.FilePath))
+                {
+                    return;
+                }
+
                 // The cropped bytes are read once, and each GetStream call returns a new
                 // MemoryStream over them.
                 var picture = File.ReadAllBytes(result.FilePath);
@@ -232,7 +238,6 @@ namespace LorlaLia.Prism.ViewModels
             if (_file != null)
             {
                 imageArray = FilesHelper.ReadFully(_file.GetStream());
-                _file.Dispose();
             }
 
             var petRequest = new PetRequest
@@ -267,6 +272,9 @@ namespace LorlaLia.Prism.ViewModels
                 await ShowErrorMessage(response.Message);
                 return;
             }
+
+            // The file is kept until the server accepts it, so a retry sends the same picture.
+            _file?.Dispose();
 
             // Saving does not change Pet.Id, so it still tells a create from an update here.
             await ShowInfoMessage(string.Format($"{(Pet.Id == 0 ? AppLanguages.PetCreated : AppLanguages.PetUpdated)}"));

@@ -64,9 +64,11 @@ namespace LorlaLia.Prism.ViewModels
             if (this.StatusId == 1)
             {
                 // The details are written to Settings before navigating, because the detail page
-                // reads them from there.
-                await LoadPetAlertDetails();
-                await _navigationService.NavigateAsync("PetAlertDetailPage");
+                // reads them from there; without them it stays on the list.
+                if (await LoadPetAlertDetails())
+                {
+                    await _navigationService.NavigateAsync("PetAlertDetailPage");
+                }
             }
         }
 
@@ -113,16 +115,16 @@ namespace LorlaLia.Prism.ViewModels
 
         /// <summary>
         /// Fetches one alert's details into Settings.PetAlertDetail; it only stores them and never
-        /// navigates.
+        /// navigates. False when they could not be fetched.
         /// </summary>
-        private async Task LoadPetAlertDetails()
+        private async Task<bool> LoadPetAlertDetails()
         {
             OtherAlertsPageViewModel.GetInstance().Processing(true);
             var url = "https://api.lostpets.example";
             var connection = await OtherAlertsPageViewModel.GetInstance().CheckConnection(url);
             if (!connection)
             {
-                return;
+                return false;
             }
 
             var freePetAlert = this;
@@ -137,10 +139,11 @@ namespace LorlaLia.Prism.ViewModels
             if (!response.IsSuccess)
             {
                 await OtherAlertsPageViewModel.GetInstance().ShowErrorMessage("No se puden ver los detalles.");
-                return;
+                return false;
             }
 
             Settings.PetAlertDetail = JsonConvert.SerializeObject(response.Result);
+            return true;
         }
     }
 }

@@ -1,9 +1,11 @@
+using LorlaLia.Common.Const;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Response;
 using LorlaLia.Prism.Helpers;
 using Newtonsoft.Json;
 using Plugin.Geolocator;
+using Plugin.Geolocator.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
 using System;
@@ -78,9 +80,25 @@ namespace LorlaLia.Prism.ViewModels
             // If Settings.MapPinAlerts is null or empty, the deserialized list is null and the
             // Select below throws.
             List<MapPinPetAlertResponse> mapPinAlerts = JsonConvert.DeserializeObject<List<MapPinPetAlertResponse>>(Settings.MapPinAlerts);
-            // It waits for a GPS fix before building the list; if no position is returned,
-            // Processing stays on.
-            var position = await CrossGeolocator.Current.GetPositionAsync();
+            // It waits for a GPS fix before building the list; without one (permission denied,
+            // timeout or no position) it says so and ends the busy state.
+            Position position = null;
+            try
+            {
+                position = await CrossGeolocator.Current.GetPositionAsync();
+            }
+            catch (Exception)
+            {
+                // Handled as no position below.
+            }
+
+            if (position == null || position.Latitude == 0 || position.Longitude == 0)
+            {
+                Processing(false);
+                await ShowErrorMessage(MessagesConst.LatLongNotFound);
+                return;
+            }
+
             Location sourceCoordinates = new Location(position.Latitude, position.Longitude);
 
             var mapListItems = mapPinAlerts.Select(mp => new MapListItemViewModel(_navigationService, _apiService)

@@ -65,16 +65,16 @@ namespace LorlaLia.Prism.ViewModels
 
         /// <summary>
         /// Same fetch as the row view models, but it takes the code and source explicitly, for
-        /// callers arriving through navigation parameters.
+        /// callers arriving through navigation parameters. False when they could not be fetched.
         /// </summary>
-        public async Task LoadPetAlertDetails(Guid code, int source)
+        public async Task<bool> LoadPetAlertDetails(Guid code, int source)
         {
             Processing(true);
             var url = "https://api.lostpets.example";
             var connection = await CheckConnection(url);
             if (!connection)
             {
-                return;
+                return false;
             }
 
             PetAlertDetailRequest petAlertDetailRequest = new PetAlertDetailRequest()
@@ -88,10 +88,11 @@ namespace LorlaLia.Prism.ViewModels
             if (!response.IsSuccess)
             {
                 await ShowErrorMessage("No se puden ver los detalles.");
-                return;
+                return false;
             }
 
             Settings.PetAlertDetail = JsonConvert.SerializeObject(response.Result);
+            return true;
         }
 
         public override async void OnNavigatedTo(INavigationParameters parameters)
@@ -103,10 +104,11 @@ namespace LorlaLia.Prism.ViewModels
                 _code = parameters.GetValue<string>("code");
                 // Guid.Parse throws if "code" is not a GUID, and the exception escapes this async
                 // void handler.
-                await LoadPetAlertDetails(Guid.Parse(_code), _source);
-                // It navigates even when the fetch failed or there was no connection, leaving
-                // whatever detail was stored last.
-                await NavigationService.NavigateAsync("/LorlaLiaMasterDetailPage/NavigationPage/PetAlertDetailPage");
+                // Without the details, for example with no connection, the map stays shown.
+                if (await LoadPetAlertDetails(Guid.Parse(_code), _source))
+                {
+                    await NavigationService.NavigateAsync("/LorlaLiaMasterDetailPage/NavigationPage/PetAlertDetailPage");
+                }
             }
         }
     }

@@ -71,6 +71,8 @@ namespace LorlaLia.Prism.ViewModels
                 CreatedOn = fp.CreatedOn,
                 CreatedOnToString = fp.CreatedOnToString
             }));
+            RaisePropertyChanged(nameof(ShowFreePetAlerts));
+            RaisePropertyChanged(nameof(ShowNoFreePetAlerts));
         }
 
         #endregion

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
+using LorlaLia.Common.Const;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Request;
@@ -144,13 +145,14 @@ namespace LorlaLia.Prism.ViewModels
                 AppLanguages.PictureSource, AppLanguages.Cancel, null,
                 AppLanguages.FromGallery, AppLanguages.FromCamera);
 
-            // Dismissing the sheet without a choice gives a value that is neither Cancel nor
-            // FromCamera, so it falls through to the gallery branch.
-            if (source == AppLanguages.Cancel)
+            // Dismissing the sheet without a choice gives null, which keeps the picture as Cancel
+            // does.
+            if (source == null || source == AppLanguages.Cancel)
             {
                 return;
             }
 
+            MediaFile file;
             if (source == AppLanguages.FromCamera)
             {
                 if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
@@ -161,7 +163,7 @@ namespace LorlaLia.Prism.ViewModels
 
                 // The photo is saved under a fixed name, so each capture replaces the previous one
                 // in that directory.
-                _file = await CrossMedia.Current.TakePhotoAsync(
+                file = await CrossMedia.Current.TakePhotoAsync(
                     new StoreCameraMediaOptions
                     {
                         Directory = "Sample",
@@ -176,14 +178,19 @@ namespace LorlaLia.Prism.ViewModels
                     await ShowErrorMessage(AppLanguages.GalleryNoAvailable);
                     return;
                 }
-                _file = await CrossMedia.Current.PickPhotoAsync();
+                file = await CrossMedia.Current.PickPhotoAsync();
             }
 
-            // A null file means the user backed out of the camera or picker; the earlier image and
-            // flag stay as they were.
-            if (_file != null)
+            // A null file or crop path means the user backed out of the camera, picker or crop;
+            // the earlier image, file and flag stay as they were.
+            if (file != null)
             {             
-                CropResult ci = await CropImageService.Instance.CropImage(_file.Path, CropRatioType.Profile);
+                CropResult ci = await CropImageService.Instance.CropImage(file.Path, CropRatioType.Profile);
+                if (string.IsNullOrEmpty(ci.FilePath))
+                {
+                    return;
+                }
+
                 // The cropped bytes are read once and each GetStream call hands back a fresh
                 // MemoryStream over them, so the stream can be read again.
                 byte[] bytes = System.IO.File.ReadAllBytes(ci.FilePath);
@@ -217,11 +224,12 @@ namespace LorlaLia.Prism.ViewModels
            
             Response<object> response = new Response<object>
             {
-                IsSuccess = false
+                IsSuccess = false,
+                Message = MessagesConst.LatLongNotFound
             };
 
             // A zero latitude or longitude is treated as no location fix, so nothing is posted and
-            // the default failed response shows an error with a null message.
+            // the default failed response shows that the location could not be read.
             if (lat != 0 && lon != 0)
             {
                 OwnerResponse owner = JsonConvert.DeserializeObject<OwnerResponse>(Settings.Owner);
@@ -230,10 +238,7 @@ namespace LorlaLia.Prism.ViewModels
                 byte[] imageArray = null;
                 if (_file != null)
                 {
-                    // The stream is fully copied before Dispose, because the request needs the
-                    // bytes after the file is released.
                     imageArray = FilesHelper.ReadFully(_file.GetStream());
-                    _file.Dispose();
                 }
                 OtherPetAlertRequest otherPetAlertRequest = new OtherPetAlertRequest
                 {
@@ -259,6 +264,9 @@ namespace LorlaLia.Prism.ViewModels
                 await ShowErrorMessage(response.Message);
                 return;
             }
+
+            // The file is kept until the server accepts it, so a retry sends the same picture.
+            _file?.Dispose();
 
             // The pets page is refreshed before navigating to root, so it must already exist or
             // GetInstance returns null and this throws.

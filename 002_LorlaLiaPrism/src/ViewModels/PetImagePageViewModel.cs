@@ -67,11 +67,12 @@ namespace LorlaLia.Prism.ViewModels
         {
             await CrossMedia.Current.Initialize();
             string source = await Application.Current.MainPage.DisplayActionSheet(AppLanguages.PictureSource, AppLanguages.Cancel, null, AppLanguages.FromGallery, AppLanguages.FromCamera);
-            if (source == AppLanguages.Cancel)
+            if (source == null || source == AppLanguages.Cancel)
             {
                 return;
             }
 
+            MediaFile file;
             if (source == AppLanguages.FromCamera)
             {
                 if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
@@ -79,7 +80,7 @@ namespace LorlaLia.Prism.ViewModels
                     await ShowErrorMessage(AppLanguages.CamaraNoAvailable);
                     return;
                 }
-                _file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions { Directory = "Sample", Name = "pet.jpg", PhotoSize = PhotoSize.Small });
+                file = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions { Directory = "Sample", Name = "pet.jpg", PhotoSize = PhotoSize.Small });
             }
             else
             {
@@ -88,12 +89,17 @@ namespace LorlaLia.Prism.ViewModels
                     await ShowErrorMessage(AppLanguages.GalleryNoAvailable);
                     return;
                 }
-                _file = await CrossMedia.Current.PickPhotoAsync();
+                file = await CrossMedia.Current.PickPhotoAsync();
             }
 
-            if (_file != null)
+            if (file != null)
             {
-                var result = await CropImageService.Instance.CropImage(_file.Path, CropRatioType.Square);
+                var result = await CropImageService.Instance.CropImage(file.Path, CropRatioType.Square);
+                if (string.IsNullOrEmpty(result.FilePath))
+                {
+                    return;
+                }
+
                 var picture = File.ReadAllBytes(result.FilePath);
                 _file = new MediaFile(result.FilePath, () => new MemoryStream(picture));
                 ImageSource = ImageSource.FromFile(result.FilePath);

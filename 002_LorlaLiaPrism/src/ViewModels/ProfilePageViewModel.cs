@@ -92,13 +92,14 @@ namespace LorlaLia.Prism.ViewModels
             await CrossMedia.Current.Initialize();
          
             string source = await Application.Current.MainPage.DisplayActionSheet(AppLanguages.PictureSource, AppLanguages.Cancel, null, AppLanguages.FromGallery, AppLanguages.FromCamera);
-            // Dismissing the sheet with the cancel button returns the cancel label and keeps the
-            // current picture.
-            if (source == AppLanguages.Cancel)
+            // Dismissing the sheet with the cancel button returns the cancel label, and without a
+            // choice null; both keep the current picture.
+            if (source == null || source == AppLanguages.Cancel)
             {
                 return;
             }
 
+            MediaFile file;
             if (source == AppLanguages.FromCamera)
             {
                 if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
@@ -108,7 +109,7 @@ namespace LorlaLia.Prism.ViewModels
                 }
 
                 // Small photo size keeps the upload payload small.
-                _file = await CrossMedia.Current.TakePhotoAsync(
+                file = await CrossMedia.Current.TakePhotoAsync(
                     new StoreCameraMediaOptions
                     {
                         Directory = "Sample",
@@ -123,15 +124,20 @@ namespace LorlaLia.Prism.ViewModels
                     await ShowErrorMessage(AppLanguages.GalleryNoAvailable);
                     return;
                 }
-                _file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions());
+                file = await CrossMedia.Current.PickPhotoAsync(new PickMediaOptions());
             }
 
             CropResult result;
-            // A null file means the user backed out of the camera or gallery, and the shown
-            // picture stays as it was.
-            if (_file != null)
+            // A null file or crop path means the user backed out of the camera, gallery or crop,
+            // and the shown picture stays as it was.
+            if (file != null)
             { 
-                result = await CropImageService.Instance.CropImage(_file.Path, CropRatioType.Square);                
+                result = await CropImageService.Instance.CropImage(file.Path, CropRatioType.Square);                
+                if (string.IsNullOrEmpty(result.FilePath))
+                {
+                    return;
+                }
+
                 // The cropped bytes are read once. Each GetStream call then gets a fresh
                 // MemoryStream over them, so the upload reads from memory, not from an open file.
                 var byteArray = File.ReadAllBytes(result.FilePath);
@@ -170,8 +176,6 @@ namespace LorlaLia.Prism.ViewModels
             if (_file != null)
             {                
                 imageArray = FilesHelper.ReadFully(_file.GetStream());
-                // The bytes are copied before the file is disposed.
-                _file.Dispose();
             }            
 
             var request = new UpdateUserRequest
@@ -193,6 +197,9 @@ namespace LorlaLia.Prism.ViewModels
                 await ShowErrorMessage(response.Message);
                 return;
             }
+
+            // The file is kept until the server accepts it, so a retry sends the same picture.
+            _file?.Dispose();
 
             // Stores the updated owner so every page that reads Settings.Owner sees the new data.
             Settings.Owner = JsonConvert.SerializeObject(response.Result);

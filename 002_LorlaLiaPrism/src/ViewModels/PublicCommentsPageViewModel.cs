@@ -94,6 +94,8 @@ namespace LorlaLia.Prism.ViewModels
             // owner.PublicComments must not be null, because the collection constructor throws on
             // null.
             PublicComments = new ObservableCollection<PublicCommentResponse>(owner.PublicComments);
+            RaisePropertyChanged(nameof(ShowPublicComments));
+            RaisePropertyChanged(nameof(ShowNoPublicComments));
         }
 
         private async void AddPublicCommentAsync()

@@ -99,11 +99,12 @@ namespace LorlaLia.Prism.ViewModels
             await CrossMedia.Current.Initialize();
 
             string source = await Application.Current.MainPage.DisplayActionSheet(AppLanguages.PictureSource, AppLanguages.Cancel, null, AppLanguages.FromGallery, AppLanguages.FromCamera);
-            if (source == AppLanguages.Cancel)
+            if (source == null || source == AppLanguages.Cancel)
             {
                 return;
             }
 
+            MediaFile file;
             if (source == AppLanguages.FromCamera)
             {
                 if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
@@ -112,7 +113,7 @@ namespace LorlaLia.Prism.ViewModels
                     return;
                 }
 
-                _file = await CrossMedia.Current.TakePhotoAsync(
+                file = await CrossMedia.Current.TakePhotoAsync(
                     new StoreCameraMediaOptions
                     {
                         Directory = "Sample",
@@ -127,15 +128,20 @@ namespace LorlaLia.Prism.ViewModels
                     await ShowErrorMessage(AppLanguages.GalleryNoAvailable);
                     return;
                 }
-                _file = await CrossMedia.Current.PickPhotoAsync();
+                file = await CrossMedia.Current.PickPhotoAsync();
             }
 
             CropResult result;
-            // A null file means the user backed out, so the placeholder or the earlier picture
-            // stays.
-            if (_file != null)
+            // A null file or crop path means the user backed out, so the placeholder or the
+            // earlier picture stays.
+            if (file != null)
             {
-                result = await CropImageService.Instance.CropImage(_file.Path, CropRatioType.Square);
+                result = await CropImageService.Instance.CropImage(file.Path, CropRatioType.Square);
+                if (string.IsNullOrEmpty(result.FilePath))
+                {
+                    return;
+                }
+
                 // The cropped bytes are held in memory, and each GetStream call gets a fresh
                 // MemoryStream over them.
                 var byteArray = File.ReadAllBytes(result.FilePath);
@@ -195,7 +201,6 @@ namespace LorlaLia.Prism.ViewModels
             if (_file != null)
             {
                 imageArray = FilesHelper.ReadFully(_file.GetStream());
-                _file.Dispose();
             }
 
             var request = new RegisterUserRequest
@@ -216,6 +221,9 @@ namespace LorlaLia.Prism.ViewModels
                 await ShowErrorMessage(response.Message);
                 return;
             }
+
+            // The file is kept until the server accepts it, so a retry sends the same picture.
+            _file?.Dispose();
 
             // Signs in right away with the same email and password, so the user lands signed in
             // after registering.

@@ -65,8 +65,10 @@ namespace LorlaLia.Prism.Views
             var clickedPin = (CustomPin)sender;
             // Details load before navigation so the detail page has them; a Code that is not a
             // GUID throws here.
-            await vm.LoadPetAlertDetails(Guid.Parse(clickedPin.Code), clickedPin.Source);
-            await vm._navigationService.NavigateAsync("PetAlertDetailPage");
+            if (await vm.LoadPetAlertDetails(Guid.Parse(clickedPin.Code), clickedPin.Source))
+            {
+                await vm._navigationService.NavigateAsync("PetAlertDetailPage");
+            }
 
         }
 
