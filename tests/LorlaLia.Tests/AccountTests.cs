@@ -145,6 +145,7 @@ namespace LorlaLia.Tests
 
             host.Do("tap Mapa de Alertas", "=== Mapa de Alertas ===");
             Assert.IsType<Prism.Views.WelcomeMasterDetailPage>(host.MainLoop.Invoke(() => Xamarin.Forms.Application.Current.MainPage));
+            Assert.True(SpinWait.SpinUntil(() => host.MainLoop.Invoke(() => Settings.MapPinAlerts ?? "").Contains("Toby"), 20000));
             host.Send("menu");
             host.Do("tap Mapa de Alertas", "pin: Toby");
             host.Do("tap Toby", "Denunciar Alerta");
