@@ -108,7 +108,7 @@ namespace LorlaLia.Tests
             Assert.True(host.WaitFor("Muy buena app"), host.Screen());
             Assert.Single(_fixture.Store.PublicComments, c => c.OwnerId == owner.Id);
 
-            _fixture.Store.PublicComments.Clear();
+            _fixture.Store.PublicComments.RemoveAll(c => c.OwnerId == owner.Id);
             host.Send("pull");
             Assert.True(host.WaitFor("Agrega tu Comentario"), host.Screen());
         }

@@ -4,8 +4,6 @@ using LorlaLia.Common.Services;
 using LorlaLia.Dto.Response;
 using LorlaLia.Prism.Helpers;
 using Newtonsoft.Json;
-using Plugin.Geolocator;
-using Plugin.Geolocator.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
 using System;
@@ -30,16 +28,19 @@ namespace LorlaLia.Prism.ViewModels
 
         public readonly INavigationService _navigationService;
         private readonly IApiService _apiService;
+        private readonly IGeolocatorService _geolocatorService;
         private ObservableCollection<MapListItemViewModel> _mapListItems;
         private DelegateCommand _viewMapCommand;
 
         public MapListPageViewModel(
             INavigationService navigationService,
-            IApiService apiService) : base(navigationService, apiService) 
+            IApiService apiService,
+            IGeolocatorService geolocatorService) : base(navigationService, apiService) 
         {
             _instance = this;
             _navigationService = navigationService;
             _apiService = apiService;
+            _geolocatorService = geolocatorService;
             this.Title = AppLanguages.TitleMapListPage;
             LoadMapListItems();
         }
@@ -80,26 +81,17 @@ namespace LorlaLia.Prism.ViewModels
             // If Settings.MapPinAlerts is null or empty, the deserialized list is null and the
             // Select below throws.
             List<MapPinPetAlertResponse> mapPinAlerts = JsonConvert.DeserializeObject<List<MapPinPetAlertResponse>>(Settings.MapPinAlerts);
-            // It waits for a GPS fix before building the list; without one (permission denied,
-            // timeout or no position) it says so and ends the busy state.
-            Position position = null;
-            try
-            {
-                position = await CrossGeolocator.Current.GetPositionAsync();
-            }
-            catch (Exception)
-            {
-                // Handled as no position below.
-            }
-
-            if (position == null || position.Latitude == 0 || position.Longitude == 0)
+            // It waits for a GPS fix before building the list; without one (a zero latitude or
+            // longitude) it says so and ends the busy state.
+            await _geolocatorService.GetLocationAsync();
+            if (_geolocatorService.Latitude == 0 || _geolocatorService.Longitude == 0)
             {
                 Processing(false);
                 await ShowErrorMessage(MessagesConst.LatLongNotFound);
                 return;
             }
 
-            Location sourceCoordinates = new Location(position.Latitude, position.Longitude);
+            Location sourceCoordinates = new Location(_geolocatorService.Latitude, _geolocatorService.Longitude);
 
             var mapListItems = mapPinAlerts.Select(mp => new MapListItemViewModel(_navigationService, _apiService)
             {
