@@ -1,3 +1,4 @@
+using LorlaLia.Common.Enums;
 using System;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -153,7 +154,7 @@ namespace LorlaLia.Prism
                     // This runs after the three updates, so the status check sees Settings.Owner
                     // as they leave it.
                     var owner = JsonConvert.DeserializeObject<OwnerResponse>(Settings.Owner);
-                    if (owner.StatusId == 3)
+                    if (owner.StatusId == (int)UserStatus.Suspended)
                     {
                         // This is cleared before the alert, so later resumes skip the refresh
                         // until the owner logs in again.

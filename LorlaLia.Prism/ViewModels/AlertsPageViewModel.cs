@@ -1,3 +1,4 @@
+using LorlaLia.Common.Enums;
 using Newtonsoft.Json;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Models;
@@ -59,7 +60,7 @@ namespace LorlaLia.Prism.ViewModels
             // Flattens every pet's alerts into one list, newest first by CreatedOn. Settings.Owner
             // must hold the owner JSON.
             var petAlerts = JsonConvert.DeserializeObject<OwnerResponse>(Settings.Owner).Pets.SelectMany(p => p.Alerts).OrderByDescending(pa => pa.CreatedOn).ToList();
-            // StatusId 1 gets the primary chevron and every other status gets the secondary one.
+            // An active alert gets the primary chevron and every other status gets the secondary one.
             PetAlerts = new ObservableCollection<PetAlertItemViewModel>(petAlerts.Select(petAlert => new PetAlertItemViewModel(_navigationService, _apiService) {
                 Id = petAlert.Id,
                 Code = petAlert.Code,
@@ -69,7 +70,7 @@ namespace LorlaLia.Prism.ViewModels
                 AlertType = petAlert.AlertType,
                 Status = petAlert.Status,
                 StatusId = petAlert.StatusId,
-                DetailsIcon = petAlert.StatusId == 1 ? "ic_chevron_right" : "ic_chevron_right_secondary",
+                DetailsIcon = petAlert.StatusId == (int)PetAlertStatus.Active ? "ic_chevron_right" : "ic_chevron_right_secondary",
                 CreatedOn = petAlert.CreatedOn,
                 CreatedOnToString = petAlert.CreatedOnToString
             }));

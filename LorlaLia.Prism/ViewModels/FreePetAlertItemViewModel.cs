@@ -1,3 +1,5 @@
+using LorlaLia.Common.Const;
+using LorlaLia.Common.Enums;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Request;
@@ -35,9 +37,9 @@ namespace LorlaLia.Prism.ViewModels
         {
             get
             {
-                // Status ids 1 and 3 count as active; every other id, including unknown ones,
-                // counts as inactive.
-                if (this.StatusId == 1 || this.StatusId == 3)
+                // Active and reported alerts count as active; every other status, including unknown
+                // ones, counts as inactive.
+                if (this.StatusId == (int)PetAlertStatus.Active || this.StatusId == (int)PetAlertStatus.Reported)
                 {
                     return true;
                 }
@@ -59,9 +61,9 @@ namespace LorlaLia.Prism.ViewModels
 
         private async void PetAlertDetails()
         {
-            // Details open only for status 1, so a status-3 alert shows as active but does nothing
-            // when tapped.
-            if (this.StatusId == 1)
+            // Details open only for an active alert, so a reported alert shows as active but does
+            // nothing when tapped.
+            if (this.StatusId == (int)PetAlertStatus.Active)
             {
                 // The details are written to Settings before navigating, because the detail page
                 // reads them from there; without them it stays on the list.
@@ -131,14 +133,14 @@ namespace LorlaLia.Prism.ViewModels
             PetAlertDetailRequest petAlertDetailRequest = new PetAlertDetailRequest()
             {
                 Code = Guid.Parse(freePetAlert.Code),
-                Source = 2,
+                Source = (int)PetAlertSource.Free,
             };
 
             var response = await _apiService.GetPetAlertDetailAsync(url, "/api/PetAlerts/PetAlertDetail", petAlertDetailRequest);
             OtherAlertsPageViewModel.GetInstance().Processing(false);
             if (!response.IsSuccess)
             {
-                await OtherAlertsPageViewModel.GetInstance().ShowErrorMessage("No se puden ver los detalles.");
+                await OtherAlertsPageViewModel.GetInstance().ShowErrorMessage(MessagesConst.PetAlertDetailsLoadError);
                 return false;
             }
 

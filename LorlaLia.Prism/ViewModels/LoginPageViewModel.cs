@@ -1,3 +1,4 @@
+using LorlaLia.Common.Enums;
 using Xamarin.Auth;
 using System;
 using System.Linq;
@@ -215,7 +216,7 @@ namespace LorlaLia.Prism.ViewModels {
 						Email = facebookUser.Email,
 						ImageUrl = facebookUser.Picture.Data.Url,
 						Password = facebookUser.Id,
-						UserType = 3
+						UserType = (int)UserType.Facebook
 					};
 				} else if (authenticator.AuthorizeUrl.Host == "accounts.google.com") {
 					var request = new OAuth2Request("GET", new Uri(AuthConstants.GoogleUserInfoUrl), null, e.Account);
@@ -239,7 +240,7 @@ namespace LorlaLia.Prism.ViewModels {
 						Email = googleUser.Email,
 						ImageUrl = googleUser.Picture,
 						Password = googleUser.Id,
-						UserType = 2
+						UserType = (int)UserType.Google
 					};
 				}
 
@@ -290,7 +291,7 @@ namespace LorlaLia.Prism.ViewModels {
 
 			OwnerResponse owner = ownerResponse.Result;
 
-			if (owner.StatusId == 3) {
+			if (owner.StatusId == (int)UserStatus.Suspended) {
 				Settings.IsLoggedIn = false;
 				await PrismApplicationBase.Current.MainPage.DisplayAlert(AppLanguages.Info, AppLanguages.OwnerSuspended, AppLanguages.Accept);
 				await _navigationService.NavigateAsync("/NavigationPage/LoginPage");
@@ -301,7 +302,7 @@ namespace LorlaLia.Prism.ViewModels {
 			Settings.Owner = JsonConvert.SerializeObject(owner);
 			Settings.IsRemembered = IsRemember;
 			Settings.IsLoggedIn = true;
-			Settings.IsLocalUser = owner.Type == 1;
+			Settings.IsLocalUser = owner.Type == (int)UserType.Local;
 
 			await _sharedHelper.SetMapPinAlertsInSettingsAsync(url);
 			await _sharedHelper.SetCombosDataInSettingsAsync(url, tokenResult.Token);

@@ -1,3 +1,4 @@
+using LorlaLia.Common.Const;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Request;
@@ -71,7 +72,7 @@ namespace LorlaLia.Prism.ViewModels
             MapListPageViewModel.GetInstance().Processing(false);
             if (!response.IsSuccess)
             {
-                await MapListPageViewModel.GetInstance().ShowErrorMessage("No se puden ver los detalles.");
+                await MapListPageViewModel.GetInstance().ShowErrorMessage(MessagesConst.PetAlertDetailsLoadError);
                 return;
             }
 

@@ -1,3 +1,4 @@
+using LorlaLia.Common.Const;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Request;
@@ -87,7 +88,7 @@ namespace LorlaLia.Prism.ViewModels
             Processing(false);
             if (!response.IsSuccess)
             {
-                await ShowErrorMessage("No se puden ver los detalles.");
+                await ShowErrorMessage(MessagesConst.PetAlertDetailsLoadError);
                 return false;
             }
 

@@ -1,3 +1,4 @@
+using LorlaLia.Common.Enums;
 using Newtonsoft.Json;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
@@ -67,7 +68,7 @@ namespace LorlaLia.Prism.ViewModels
                 AlertType = fp.AlertType,
                 Status = fp.Status,
                 StatusId = fp.StatusId,
-                DetailsIcon = fp.StatusId == 1 ? "ic_chevron_right" : "ic_chevron_right_secondary",
+                DetailsIcon = fp.StatusId == (int)PetAlertStatus.Active ? "ic_chevron_right" : "ic_chevron_right_secondary",
                 CreatedOn = fp.CreatedOn,
                 CreatedOnToString = fp.CreatedOnToString
             }));

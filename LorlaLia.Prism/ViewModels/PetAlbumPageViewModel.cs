@@ -1,3 +1,4 @@
+using LorlaLia.Common.Const;
 using Newtonsoft.Json;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
@@ -77,7 +78,7 @@ namespace LorlaLia.Prism.ViewModels
             }));
             // The album holds at most three images; once three exist the add command's binding is
             // turned off, e.g. 2 images gives true, 3 gives false.
-            CanAddMoreImages = pet.Images.Count() < 3;
+            CanAddMoreImages = pet.Images.Count() < ValuesConst.MaxPetImages;
         }
 
         private async void AddImageAsync()

@@ -148,12 +148,12 @@ namespace LorlaLia.Prism.ViewModels
         private async void ReportAlertAsync()
         {
             int source = 0;
-            // Source 1 and 2 map to the report sources; any other value sends source 0.
-            if (PetAlertDetail.Source == 1)
+            // Pet and Free alerts map to the report sources; any other value sends source 0.
+            if (PetAlertDetail.Source == (int)PetAlertSource.Pet)
             {
                 source = (int)ReportedHistorySourceTable.PetAlert;
             }
-            else if (PetAlertDetail.Source == 2)
+            else if (PetAlertDetail.Source == (int)PetAlertSource.Free)
             {
                 source = (int)ReportedHistorySourceTable.FreePetAlert;
             }

@@ -1,3 +1,5 @@
+using LorlaLia.Common.Const;
+using LorlaLia.Common.Enums;
 using LorlaLia.Common.Helpers;
 using LorlaLia.Common.Services;
 using LorlaLia.Dto.Request;
@@ -27,7 +29,7 @@ namespace LorlaLia.Prism.ViewModels
 
         public string DetailsIcon { get; set; }
 
-        public bool IsActive => StatusId == 1 || StatusId == 3;
+        public bool IsActive => StatusId == (int)PetAlertStatus.Active || StatusId == (int)PetAlertStatus.Reported;
 
         public bool IsInactive => !IsActive;
 
@@ -36,7 +38,7 @@ namespace LorlaLia.Prism.ViewModels
         private async void PetAlertDetails()
         {
             // Details open only for an active alert.
-            if (StatusId != 1)
+            if (StatusId != (int)PetAlertStatus.Active)
             {
                 return;
             }
@@ -49,12 +51,12 @@ namespace LorlaLia.Prism.ViewModels
                 return;
             }
 
-            var request = new PetAlertDetailRequest { Code = Guid.Parse(Code), Source = 1 };
+            var request = new PetAlertDetailRequest { Code = Guid.Parse(Code), Source = (int)PetAlertSource.Pet };
             var response = await _apiService.GetPetAlertDetailAsync(url, "/api/PetAlerts/PetAlertDetail", request);
             page.Processing(false);
             if (!response.IsSuccess)
             {
-                await page.ShowErrorMessage("No se puden ver los detalles.");
+                await page.ShowErrorMessage(MessagesConst.PetAlertDetailsLoadError);
                 return;
             }
 
