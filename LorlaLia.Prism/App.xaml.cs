@@ -160,9 +160,9 @@ namespace LorlaLia.Prism
                         // until the owner logs in again.
                         Settings.IsLoggedIn = false;
                         await App.Current.MainPage.DisplayAlert(
-                            Prism.Helpers.AppLanguages.Info,
-                            Prism.Helpers.AppLanguages.OwnerSuspended,
-                            Prism.Helpers.AppLanguages.Accept
+                            AppLanguages.Info,
+                            AppLanguages.OwnerSuspended,
+                            AppLanguages.Accept
                         );
                         await NavigationService.NavigateAsync(
                             "/WelcomeMasterDetailPage/NavigationPage/LoginPage"

@@ -64,7 +64,7 @@ namespace LorlaLia.Prism.ViewModels
                 Comment = Comment,
             };
 
-            var response = await _apiService.PostAsync(url, $"/api/PublicComments/AddPublicComment", addPublicCommentRequest, "bearer", token.Token);
+            var response = await _apiService.PostAsync(url, "/api/PublicComments/AddPublicComment", addPublicCommentRequest, "bearer", token.Token);
 
             if (!response.IsSuccess)
             {

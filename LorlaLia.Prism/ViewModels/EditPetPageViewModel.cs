@@ -258,7 +258,7 @@ namespace LorlaLia.Prism.ViewModels
             // Id in the route.
             if (Pet.Id == 0)
             {
-                response = await _apiService.PostAsync(url, $"/api/Pets/CreatePet", petRequest, "bearer", token.Token);
+                response = await _apiService.PostAsync(url, "/api/Pets/CreatePet", petRequest, "bearer", token.Token);
             }
             else
             {
@@ -277,7 +277,7 @@ namespace LorlaLia.Prism.ViewModels
             _file?.Dispose();
 
             // Saving does not change Pet.Id, so it still tells a create from an update here.
-            await ShowInfoMessage(string.Format($"{(Pet.Id == 0 ? AppLanguages.PetCreated : AppLanguages.PetUpdated)}"));
+            await ShowInfoMessage(Pet.Id == 0 ? AppLanguages.PetCreated : AppLanguages.PetUpdated);
             
             // The owner is refreshed before the absolute navigation resets the stack to the pets
             // page.

@@ -129,10 +129,9 @@ namespace LorlaLia.Prism.ViewModels
                 return false;
             }
 
-            var freePetAlert = this;
             PetAlertDetailRequest petAlertDetailRequest = new PetAlertDetailRequest()
             {
-                Code = Guid.Parse(freePetAlert.Code),
+                Code = Guid.Parse(this.Code),
                 Source = (int)PetAlertSource.Free,
             };
 

@@ -113,8 +113,7 @@ namespace LorlaLia.Prism.ViewModels
 
         private double GetDistance(Location sourceCoordinates, Location destinationCoordinates)
         {
-            double distance = Location.CalculateDistance(sourceCoordinates, destinationCoordinates, DistanceUnits.Kilometers);
-            return distance;
+            return Location.CalculateDistance(sourceCoordinates, destinationCoordinates, DistanceUnits.Kilometers);
         }
 
         /// <summary>
@@ -123,23 +122,18 @@ namespace LorlaLia.Prism.ViewModels
         /// </summary>
         private string GetDistanceToString(Location sourceCoordinates, Location destinationCoordinates)
         {
-            string distanceToString;
             double distance = Location.CalculateDistance(sourceCoordinates, destinationCoordinates, DistanceUnits.Kilometers);
             if (distance < 1)
             {
                 // The value is in metres from here on, so Convert.ToInt32 rounds to the nearest
                 // metre.
                 distance = distance * 1000;
-                int distanceConvert = Convert.ToInt32(distance);
-                distanceToString = $"{distanceConvert} mts";
-                return distanceToString;
+                return $"{Convert.ToInt32(distance)} mts";
             }
 
             // Math.Round here uses banker's rounding, and the decimal separator follows the
             // current culture.
-            double distanceRounded = Math.Round(distance, 1);
-            distanceToString = $"{distanceRounded} kms";
-            return distanceToString;
+            return $"{Math.Round(distance, 1)} kms";
         }
     }
 }

@@ -110,12 +110,12 @@ namespace LorlaLia.Prism.ViewModels
             // Load is not awaited and the three loaders are synchronous, so all lists are filled
             // before the constructor returns.
             ImageSource = "no_image";
-            LoadPetTypesAsync();
-            LoadPetGendersAsync();
-            LoadPetAlertTypesAsync();
+            LoadPetTypes();
+            LoadPetGenders();
+            LoadPetAlertTypes();
         }
 
-        private void LoadPetTypesAsync()
+        private void LoadPetTypes()
         {
             // A null or empty Settings.PetTypes deserializes to null, and the ObservableCollection
             // constructor then throws.
@@ -123,14 +123,14 @@ namespace LorlaLia.Prism.ViewModels
             PetTypes = new ObservableCollection<PetTypeResponse>(petTypes);
         }
 
-        private void LoadPetGendersAsync()
+        private void LoadPetGenders()
         {
             // petgenders
             List<PetGenderResponse> petGenders = JsonConvert.DeserializeObject<List<PetGenderResponse>>(Settings.PetGenders);
             PetGenders = new ObservableCollection<PetGenderResponse>(petGenders);
         }
 
-        private void LoadPetAlertTypesAsync()
+        private void LoadPetAlertTypes()
         {
             // petalerttypes
             List<PetAlertTypeResponse> petAlertTypes = JsonConvert.DeserializeObject<List<PetAlertTypeResponse>>(Settings.PetAlertTypes);
@@ -185,17 +185,17 @@ namespace LorlaLia.Prism.ViewModels
             // the earlier image, file and flag stay as they were.
             if (file != null)
             {             
-                CropResult ci = await CropImageService.Instance.CropImage(file.Path, CropRatioType.Profile);
-                if (string.IsNullOrEmpty(ci.FilePath))
+                CropResult result = await CropImageService.Instance.CropImage(file.Path, CropRatioType.Profile);
+                if (string.IsNullOrEmpty(result.FilePath))
                 {
                     return;
                 }
 
                 // The cropped bytes are read once and each GetStream call hands back a fresh
                 // MemoryStream over them, so the stream can be read again.
-                byte[] bytes = System.IO.File.ReadAllBytes(ci.FilePath);
-                _file = new MediaFile(ci.FilePath, () => new System.IO.MemoryStream(bytes));
-                ImageSource = ImageSource.FromFile(ci.FilePath);
+                byte[] bytes = System.IO.File.ReadAllBytes(result.FilePath);
+                _file = new MediaFile(result.FilePath, () => new System.IO.MemoryStream(bytes));
+                ImageSource = ImageSource.FromFile(result.FilePath);
                 // Only a successful pick or capture sets this flag, which ValidateDataAsync
                 // requires before sending.
                 _imageSelected = true;

@@ -21,9 +21,9 @@ namespace LorlaLia.Prism.ViewModels
         private static PetAlbumPageViewModel _instance;
         readonly INavigationService _navigationService;
         readonly IApiService _apiService;
-        private  MediaFile _file;
+        private MediaFile _file;
         private ObservableCollection<PetImageItemViewModel> _petImages;
-        public  bool _canAddMoreImages;
+        private bool _canAddMoreImages;
         private DelegateCommand _addImageCommand;
         public PetAlbumPageViewModel(
             INavigationService navigationService,

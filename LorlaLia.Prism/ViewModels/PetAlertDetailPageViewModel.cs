@@ -175,13 +175,13 @@ namespace LorlaLia.Prism.ViewModels
             // alert it is.
             string url = PATAALERTA_URL + "/MapAlerts/AlertDetail" + "?code=" + PetAlertDetail.Code.ToString() + "&source=" + PetAlertDetail.Source.ToString();
 
-            ShareTextRequest shareFilesRequest = new ShareTextRequest
+            ShareTextRequest shareTextRequest = new ShareTextRequest
             {
                 Uri = url,
                 Title = "Compartir Alerta: " + PetName
             };
 
-            await Share.RequestAsync(shareFilesRequest);
+            await Share.RequestAsync(shareTextRequest);
         }
 
         private NavigationParameters GetNavigationParameters(int source, int id, string code)

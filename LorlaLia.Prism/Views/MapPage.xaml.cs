@@ -34,8 +34,7 @@ namespace LorlaLia.Prism.Views
             // region.
             if (_geolocatorService.Latitude != 0 && _geolocatorService.Longitude != 0)
             {
-                Plugin.Geolocator.Abstractions.Position location = new Plugin.Geolocator.Abstractions.Position(_geolocatorService.Latitude, _geolocatorService.Longitude);
-                customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(location.Latitude, location.Longitude), Distance.FromKilometers(3)));
+                customMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(_geolocatorService.Latitude, _geolocatorService.Longitude), Distance.FromKilometers(3)));
             }
         }
 

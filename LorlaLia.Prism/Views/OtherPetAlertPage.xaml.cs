@@ -27,16 +27,16 @@ namespace LorlaLia.Prism.Views
             // region and gets no pin.
             if (_geolocatorService.Latitude != 0 && _geolocatorService.Longitude != 0)
             {
-                var position = new Plugin.Geolocator.Abstractions.Position(_geolocatorService.Latitude, _geolocatorService.Longitude);
+                var position = new Position(_geolocatorService.Latitude, _geolocatorService.Longitude);
                 MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(
-                                                    new Position(position.Latitude, position.Longitude), Distance.FromKilometers(2)
+                                                    position, Distance.FromKilometers(2)
                                      ));
 
                 Pin p = new Pin
                 {
                     Label = "Está aquí",
                     Address = "Punto de Alerta",
-                    Position = new Position(position.Latitude, position.Longitude),
+                    Position = position,
                     Type = PinType.SearchResult
                 };
                 MyMap.Pins.Add(p);

@@ -30,14 +30,14 @@ namespace LorlaLia.Prism.Views
             // unchanged.
             if (_geolocatorService.Latitude != 0 && _geolocatorService.Longitude != 0)
             {
-                Plugin.Geolocator.Abstractions.Position position = new Plugin.Geolocator.Abstractions.Position(_geolocatorService.Latitude, _geolocatorService.Longitude);
-                MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(position.Latitude, position.Longitude), Distance.FromKilometers(2)));
+                Position position = new Position(_geolocatorService.Latitude, _geolocatorService.Longitude);
+                MyMap.MoveToRegion(MapSpan.FromCenterAndRadius(position, Distance.FromKilometers(2)));
 
                 Pin pin = new Pin
                 {
                     Label = "Está aquí",
                     Address = "Punto de Alerta",
-                    Position = new Position(position.Latitude, position.Longitude),
+                    Position = position,
                     Type = PinType.SearchResult
                 };
 
