@@ -35,7 +35,7 @@ namespace LorlaLia.Tests
             Assert.Contains("Gato - Macho", host.Screen());
             var code = other.Code;
             other.Code = Guid.NewGuid();
-            host.Do("tap Gato - Macho", "No se puden ver los detalles.");
+            host.Do("tap Gato - Macho", MessagesConst.PetAlertDetailsLoadError);
             host.Send("answer Aceptar");
             other.Code = code;
             host.Do("tap Resolver", "Alerta Resuelta.");
@@ -131,7 +131,7 @@ namespace LorlaLia.Tests
             Settings.PetAlertDetail = JsonConvert.SerializeObject(_fixture.Store.ToDetail(alert));
 
             var removed = _fixture.StartApp("--page", "MapPage", "--code", Guid.NewGuid().ToString(), "--source", "1");
-            Assert.True(removed.WaitFor("No se puden ver los detalles."), removed.Screen());
+            Assert.True(removed.WaitFor(MessagesConst.PetAlertDetailsLoadError), removed.Screen());
             removed.Do("answer Aceptar", "=== Mapa de Alertas ===");
             Assert.False(removed.WaitFor("Rocky (Perdido)", 2), removed.Screen());
 
